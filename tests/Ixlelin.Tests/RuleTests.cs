@@ -92,5 +92,15 @@ namespace Ixlelin.Tests
 			Assert.Contains("<input type=\"checkbox\" onclick", add.Substring(add.IndexOf("Txt_VORHDTM_REVERSE_BIT")));
 			Assert.DoesNotContain("disabled", add.Substring(add.IndexOf("Txt_VORHDTM_REVERSE_BIT"), 300));
 		}
+
+		[Fact]
+		public void CustomFieldsAreLaidOutFromTheirConfiguration()
+		{
+			Sql("INSERT INTO ZZCDFTM (UID_CODE, CDF_CODE, CDF_TP_CODE, CDF_NAME01, LABEL_ID, CDF_LENGTH, COLUMN_NULLABLE, ORDINAL) VALUES "
+				+ "('UID02204A', 'CHECKED', 'L', '', 'lbl_REVERSE_BIT', 0, 'YES', 120000), ('UID02204A', 'REMARK', '', 'Remark', '', 30, 'NO', 130000)");
+			string html = Page(ADMIN);
+			Assert.Contains("<th>Reverse</th><td colspan=\"1\" rowspan=\"1\"><input type=\"hidden\" name=\"Txt_CDF_CHECKED\"", html);
+			Assert.Contains("<th>Remark <b class=\"compulsory\">*</b></th><td colspan=\"1\" rowspan=\"1\"><input type=\"text\" name=\"Txt_CDF_REMARK\" id=\"Txt_CDF_REMARK\" value=\"\" size=\"30\"", html);
+		}
 	}
 }
