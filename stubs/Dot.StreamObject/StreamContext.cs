@@ -84,8 +84,7 @@ namespace Dot.StreamObject
 
 		public EntityObject RetrieveEntity(CriteriaRetrieve criteria)
 		{
-			criteria.Top = 1;
-			List<EntityObject> found = RetrieveEntitys(criteria);
+			List<EntityObject> found = Select(criteria, 1);
 			return found.Count > 0 ? found[0] : null;
 		}
 
@@ -96,12 +95,17 @@ namespace Dot.StreamObject
 
 		public List<EntityObject> RetrieveEntitys(CriteriaRetrieve criteria)
 		{
+			return Select(criteria, criteria.Top);
+		}
+
+		private List<EntityObject> Select(CriteriaRetrieve criteria, int top)
+		{
 			List<object> values = new List<object>();
 			string where = criteria.Root.Sql(values);
 			string sql = "SELECT * FROM " + TableOf(criteria.EntityType)
 				+ (where != "" ? " WHERE " + where : "")
 				+ (criteria.Orders.Count > 0 ? " ORDER BY " + string.Join(", ", criteria.Orders) : "")
-				+ (criteria.Top > 0 ? " LIMIT " + criteria.Top : "");
+				+ (top > 0 ? " LIMIT " + top : "");
 			List<EntityObject> result = new List<EntityObject>();
 			foreach (DataRow row in Query(sql, values.ToArray()).Rows)
 			{
@@ -117,20 +121,22 @@ namespace Dot.StreamObject
 		{
 			string table = TableOf(entity.GetType());
 			List<string> columns = new List<string>();
+			List<string> marks = new List<string>();
+			List<string> sets = new List<string>();
 			List<object> values = new List<object>();
 			foreach (KeyValuePair<PropertyInfo, AttributeMapping> pair in EntityObject.Mappings(entity.GetType()))
 			{
 				columns.Add(pair.Value.ColumnName);
+				marks.Add("@p" + values.Count);
+				sets.Add(pair.Value.ColumnName + " = @p" + values.Count);
 				values.Add(pair.Key.GetValue(entity, null));
 			}
 			if (entity.Verified)
 			{
-				List<string> sets = columns.ConvertAll(column => column + " = @p" + columns.IndexOf(column));
 				Execute("UPDATE " + table + " SET " + string.Join(", ", sets) + " WHERE " + KeyClause(entity, values), values.ToArray());
 			}
 			else
 			{
-				List<string> marks = columns.ConvertAll(column => "@p" + columns.IndexOf(column));
 				Execute("INSERT INTO " + table + " (" + string.Join(", ", columns) + ") VALUES (" + string.Join(", ", marks) + ")", values.ToArray());
 				entity.Verified = true;
 			}
@@ -176,12 +182,13 @@ namespace Dot.StreamObject
 		private string KeyClause(EntityObject entity, List<object> values)
 		{
 			string table = TableOf(entity.GetType());
+			List<KeyValuePair<PropertyInfo, AttributeMapping>> mappings = EntityObject.Mappings(entity.GetType());
 			List<string> terms = new List<string>();
 			foreach (DataRow column in Query("PRAGMA table_info(" + table + ")").Rows)
 			{
 				if (Convert.ToInt32(column["pk"]) == 0)
 					continue;
-				PropertyInfo property = EntityObject.Mappings(entity.GetType()).Find(pair => pair.Value.ColumnName == (string)column["name"]).Key;
+				PropertyInfo property = mappings.Find(pair => pair.Value.ColumnName == (string)column["name"]).Key;
 				terms.Add((string)column["name"] + " = @p" + values.Count);
 				values.Add(property.GetValue(entity, null));
 			}
