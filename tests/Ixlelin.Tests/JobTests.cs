@@ -78,7 +78,7 @@ namespace Ixlelin.Tests
 			string html = Post(ADMIN, "ADDNEW|", "", "ZZVIEW_STATUS_CODE", "ADDNEW", "Txt_VORHDTM_ODTP_STATUS", "Posted");
 			Assert.Equal("GLV000000005", Shown(html));
 			Assert.Equal("Draft|ADMIN|HQ|70", Sql("SELECT ODTP_STATUS || '|' || ZADD_USER || '|' || ZSECURITY_CODE1 || '|' || ZSECURITY_RIGHT FROM VORHDTM WHERE VO_NO = 'GLV000000005'"));
-			Assert.Equal("5", Sql("SELECT LAST_NO FROM ZZKEYSTM WHERE COMP_CODE = 'C001'"));
+			Assert.Equal("5", Sql("SELECT LAST_NO FROM ZZKEYSTM WHERE ODTP_CODE = 'GLV'"));
 		}
 
 		[Fact]

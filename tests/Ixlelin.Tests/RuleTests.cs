@@ -12,7 +12,7 @@ namespace Ixlelin.Tests
 			Assert.Contains("<li>COMP_CODE: DataMiss </li><li>ODTP_CODE: DataNotFd XX</li>", html);
 			Assert.Contains("[ADDNEW]", html);
 			Assert.Equal("4", Sql("SELECT COUNT(*) FROM VORHDTM"));
-			Assert.Equal("4", Sql("SELECT LAST_NO FROM ZZKEYSTM WHERE COMP_CODE = 'C001'"));
+			Assert.Equal("4", Sql("SELECT LAST_NO FROM ZZKEYSTM WHERE ODTP_CODE = 'GLV'"));
 		}
 
 		[Fact]
@@ -24,13 +24,13 @@ namespace Ixlelin.Tests
 		}
 
 		[Fact]
-		public void NumbersAreCountedPerCompanyAndTypeAndPaddedToTwelve()
+		public void NumbersAreCountedPerTypeAcrossCompaniesAndPaddedToTwelve()
 		{
 			Sql("INSERT INTO ZUODTPTM (ODTP_CODE, ODTP_NAME, ODTP_CLASS_CODE) VALUES ('PV', 'Payment voucher', 'GLV')");
-			Assert.Equal("GLV000000501", Shown(Post(ADMIN, "ADDNEW|", "", "Txt_VORHDTM_COMP_CODE", "C002")));
-			Assert.Equal("PV0000000001", Shown(Post(ADMIN, "ADDNEW|", "", "Txt_VORHDTM_ODTP_CODE", "PV")));
 			Assert.Equal("GLV000000005", Shown(Post(ADMIN, "ADDNEW|", "")));
-			Assert.Equal("GLV000000006", Shown(Post(ADMIN, "ADDNEW|", "")));
+			Assert.Equal("GLV000000006", Shown(Post(ADMIN, "ADDNEW|", "", "Txt_VORHDTM_COMP_CODE", "C002")));
+			Assert.Equal("PV0000000001", Shown(Post(ADMIN, "ADDNEW|", "", "Txt_VORHDTM_ODTP_CODE", "PV")));
+			Assert.Equal("GLV000000007", Shown(Post(ADMIN, "ADDNEW|", "")));
 		}
 
 		[Fact]

@@ -76,7 +76,8 @@ namespace Ixlelin.Framework.Business
 		}
 	}
 
-	// The next document number per (COMP_CODE, ODTP_CODE, ODTP_CLASS_CODE), counted in the caller's transaction.
+	// The next document number per (ODTP_CODE, ODTP_CLASS_CODE), counted in the caller's transaction: the number carries
+	// only the type, so all companies draw from one series.
 	public class ZZHDKeyLib
 	{
 		private const int ORD_NO_LENGTH = 12;
@@ -89,10 +90,10 @@ namespace Ixlelin.Framework.Business
 
 		public void Process()
 		{
-			const string KEY = " WHERE COMP_CODE = @p0 AND ODTP_CODE = @p1 AND ODTP_CLASS_CODE = @p2";
-			if (Trans.Execute("UPDATE ZZKEYSTM SET LAST_NO = LAST_NO + 1" + KEY, COMP_CODE, ODTP_CODE, ODTP_CLASS_CODE) == 0)
-				Trans.Execute("INSERT INTO ZZKEYSTM (COMP_CODE, ODTP_CODE, ODTP_CLASS_CODE, LAST_NO) VALUES (@p0, @p1, @p2, 1)", COMP_CODE, ODTP_CODE, ODTP_CLASS_CODE);
-			int last = ZZGeneral.Row(Trans, "SELECT LAST_NO FROM ZZKEYSTM" + KEY, COMP_CODE, ODTP_CODE, ODTP_CLASS_CODE).getInteger("LAST_NO");
+			const string KEY = " WHERE ODTP_CODE = @p0 AND ODTP_CLASS_CODE = @p1";
+			if (Trans.Execute("UPDATE ZZKEYSTM SET LAST_NO = LAST_NO + 1" + KEY, ODTP_CODE, ODTP_CLASS_CODE) == 0)
+				Trans.Execute("INSERT INTO ZZKEYSTM (ODTP_CODE, ODTP_CLASS_CODE, LAST_NO) VALUES (@p0, @p1, 1)", ODTP_CODE, ODTP_CLASS_CODE);
+			int last = ZZGeneral.Row(Trans, "SELECT LAST_NO FROM ZZKEYSTM" + KEY, ODTP_CODE, ODTP_CLASS_CODE).getInteger("LAST_NO");
 			ORD_NO = ODTP_CODE + last.ToString(CultureInfo.InvariantCulture).PadLeft(ORD_NO_LENGTH - ODTP_CODE.Length, '0');
 		}
 	}
