@@ -21,7 +21,9 @@ namespace Ixlelin.Tests
 			Assert.Contains("Security code 1", html);
 			Assert.Contains("<td>GLV000000004</td>", Grid(html));
 			Assert.Contains("'C002':'Ixlelin Branch'", html);
-			Assert.Equal("GLV000000003", Shown(Page(ADMIN, "lnk_VORHDTM_VO_NO", "GLV000000003")));
+			html = Page(ADMIN, "lnk_VORHDTM_VO_NO", "GLV000000003");
+			Assert.Equal("GLV000000003", Shown(html));
+			Assert.Contains("USECURITY_RIGHT\">90<", html);
 		}
 
 		[Fact]
@@ -44,6 +46,11 @@ namespace Ixlelin.Tests
 			html = Post(ADMIN, "RETRIEVE|LOOKUP", "GLV000000001", "Txt_Quick_Field", "VORHDTM.ODTP_STATUS", "Txt_Quick_Data", "Posted");
 			Assert.Equal("GLV000000002", Shown(html));
 			Assert.DoesNotContain("<td>GLV000000003</td>", Grid(html));
+			Assert.Contains("name=\"Txt_Quick_Field\" value=\"VORHDTM.ODTP_STATUS\"", html);
+			html = Post(ADMIN, "RETRIEVE|LOOKUP", "GLV000000001", "Txt_Quick_Field", "", "Txt_Quick_Data", "GLV000000003");
+			html = Post(ADMIN, "RETRIEVE|ACTIVETAB", "GLV000000001", "ZZPanels", Panels(html));
+			Assert.Equal("GLV000000003", Shown(html));
+			Assert.Contains("name=\"Txt_Quick_Field\" value=\"ZZLOOKUP_ANY_COLUMN\"", html);
 		}
 
 		[Fact]
@@ -54,8 +61,7 @@ namespace Ixlelin.Tests
 			Assert.Contains("class=\"pointer\" onclick=\"XPost('RETRIEVE|PICKUP','VIEW','" + Key("GLV000000003") + "')", html);
 			for (int i = 10; i < 30; i++)
 				Sql("INSERT INTO VORHDTM (VO_NO, ODTP_STATUS, COMP_CODE, ODTP_CODE) VALUES ('GLV0000000" + i + "', 'Draft', 'C001', 'GLV')");
-			string panels = html.Substring(html.IndexOf("name=\"ZZPanels\" value=\"") + 23).Split('"')[0];
-			html = Post(ADMIN, "RETRIEVE|ACTIVETAB", "GLV000000001", "Wxf_PAGE", "2", "ZZPanels", System.Web.HttpUtility.HtmlDecode(panels));
+			html = Post(ADMIN, "RETRIEVE|ACTIVETAB", "GLV000000001", "Wxf_PAGE", "2", "ZZPanels", Panels(html));
 			Assert.Equal("GLV000000003", Shown(html));
 			Assert.Contains("<td>GLV000000028</td>", Grid(html));
 			Assert.DoesNotContain("<td>GLV000000001</td>", Grid(html));
@@ -77,6 +83,7 @@ namespace Ixlelin.Tests
 			Sql("INSERT INTO ZZDATATM (LOGON_ID, TABLE_NAME, SECURITY_CODE1, SECURITY_RIGHT) VALUES ('ADMIN', 'VORHDTM', 'HQ', 70)");
 			string html = Post(ADMIN, "ADDNEW|", "", "ZZVIEW_STATUS_CODE", "ADDNEW", "Txt_VORHDTM_ODTP_STATUS", "Posted");
 			Assert.Equal("GLV000000005", Shown(html));
+			Assert.Contains("USECURITY_RIGHT\">70<", html);
 			Assert.Equal("Draft|ADMIN|HQ|70", Sql("SELECT ODTP_STATUS || '|' || ZADD_USER || '|' || ZSECURITY_CODE1 || '|' || ZSECURITY_RIGHT FROM VORHDTM WHERE VO_NO = 'GLV000000005'"));
 			Assert.Equal("5", Sql("SELECT LAST_NO FROM ZZKEYSTM WHERE ODTP_CODE = 'GLV'"));
 		}
@@ -86,6 +93,7 @@ namespace Ixlelin.Tests
 		{
 			string html = Post(ADMIN, "UPDATE|", "GLV000000004", "ZZVIEW_STATUS_CODE", "EDIT", "Txt_VORHDTM_ODTP_STATUS", "Posted");
 			Assert.Contains("Changed by</th><td><span id=\"Txt_VORHDTM_UZCHG_USER\">ADMIN</span>", html);
+			Assert.Contains("USECURITY_RIGHT\">10<", html);
 			Assert.Equal("Posted|ADMIN", Sql("SELECT ODTP_STATUS || '|' || ZCHG_USER FROM VORHDTM WHERE VO_NO = 'GLV000000004'"));
 		}
 
@@ -121,6 +129,8 @@ namespace Ixlelin.Tests
 			List<VContexts> rows = model.Search(args, new UID02204AE()).Wxf.Rows;
 			Assert.Equal(new[] { "GLV000000001", "GLV000000003", "GLV000000004" }, rows.ConvertAll(row => row["VO_NO"]));
 			Assert.Equal(Key("GLV000000003"), rows[1]["PK_DATA"]);
+			args.Top = 1;
+			Assert.Single(model.Search(args, new UID02204AE()).Wxf.Rows);
 			List<UID02204AE> entities = model.Default(new List<UID02204AE> { new UID02204AE() });
 			Assert.Equal("C001|GLV|Draft", entities[0].COMP_CODE + "|" + entities[0].ODTP_CODE + "|" + entities[0].ODTP_STATUS);
 			entities[0].COMP_CODE = "";

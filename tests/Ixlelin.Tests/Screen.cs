@@ -91,6 +91,11 @@ namespace Ixlelin.Tests
 			return html.Substring(html.IndexOf("<table class=\"wxf\""));
 		}
 
+		protected static string Panels(string html)
+		{
+			return HttpUtility.HtmlDecode(html.Substring(html.IndexOf("name=\"ZZPanels\" value=\"") + 23).Split('"')[0]);
+		}
+
 		protected static string Key(string voucher)
 		{
 			return Convert.ToBase64String(Encoding.UTF8.GetBytes("VO_NO=" + voucher));

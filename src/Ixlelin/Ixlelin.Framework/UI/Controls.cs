@@ -208,7 +208,7 @@ namespace Ixlelin.Framework.UI
 		{
 			if (VIEW_STAGEU_CODE == "HIDDEN")
 			{
-				w.Write("<input type=\"hidden\" name=\"{0}\" value=\"{1}\" />", Name, HttpUtility.HtmlAttributeEncode(_Items[0].Key));
+				w.Write("<input type=\"hidden\" name=\"{0}\" value=\"{1}\" />", Name, HttpUtility.HtmlAttributeEncode(Text != "" || _Items.Count == 0 ? Text : _Items[0].Key));
 				return;
 			}
 			w.Write("<select name=\"{0}\">", Name);

@@ -67,7 +67,7 @@ namespace Ixlelin.UserPanel
 					_XEventArgs.Data["LOOKUP_COLUMN_NAME"] = "VO_NO";
 					
 					_UID02204AV.ZZPanels["UID02204A", "lookup"] = _UID02204AV.ZZLookup;
-					_UID02204AV.ZZPanels["UID02204A", "column"] = _UID02204AV.ZZLookup;
+					_UID02204AV.ZZPanels["UID02204A", "column"] = _UID02204AV.ZZWebOption;
 				}
 			}
 			else if(cDefined_Code == "PICKUP")

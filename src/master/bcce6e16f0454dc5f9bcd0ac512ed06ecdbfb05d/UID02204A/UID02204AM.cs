@@ -223,7 +223,7 @@ namespace Ixlelin.UserPanel
             //SQL構文の実行
             QueryRows objRows = new QueryRows(Trans);
             objRows.CommandText = objZZQLite.SQLStatement;
-            objRows.Top = 10;
+            objRows.Top = objEventArgs.Top;
 
             objRows.Open();
 
@@ -435,6 +435,7 @@ namespace Ixlelin.UserPanel
                 _Entity.USECURITY_CODE4 = objEntity2.ZSECURITY_CODE4;//+++ XSYS_HEADER
                 _Entity.USECURITY_CODE5 = objEntity2.ZSECURITY_CODE5;//+++ XSYS_HEADER
                 _Entity.USECURITY_CODE6 = objEntity2.ZSECURITY_CODE6;//+++ XSYS_HEADER
+                _Entity.USECURITY_RIGHT = objEntity2.ZSECURITY_RIGHT;//+++ XSYS_HEADER
 
                 _Entity.DATA_STATUS_CODE = "Verified";
                 //+++ REFERENCE
@@ -515,6 +516,7 @@ namespace Ixlelin.UserPanel
             _Entity.USECURITY_CODE4 = objEntity.ZSECURITY_CODE4;//+++ XSYS_HEADER
             _Entity.USECURITY_CODE5 = objEntity.ZSECURITY_CODE5;//+++ XSYS_HEADER
             _Entity.USECURITY_CODE6 = objEntity.ZSECURITY_CODE6;//+++ XSYS_HEADER
+            _Entity.USECURITY_RIGHT = objEntity.ZSECURITY_RIGHT;//+++ XSYS_HEADER
 
             #endregion
             //+++ ADDCOLUMN
@@ -608,6 +610,7 @@ namespace Ixlelin.UserPanel
                     _Entity.USECURITY_CODE4 = objEntity.ZSECURITY_CODE4;//+++ XSYS_HEADER
                     _Entity.USECURITY_CODE5 = objEntity.ZSECURITY_CODE5;//+++ XSYS_HEADER
                     _Entity.USECURITY_CODE6 = objEntity.ZSECURITY_CODE6;//+++ XSYS_HEADER
+                    _Entity.USECURITY_RIGHT = objEntity.ZSECURITY_RIGHT;//+++ XSYS_HEADER
 
                     #endregion
 
