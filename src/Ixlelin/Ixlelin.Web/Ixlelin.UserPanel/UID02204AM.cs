@@ -693,7 +693,7 @@ namespace Ixlelin.UserPanel
             return _Entity;
         }
         //+++ ASSFUNC
-        public UID02204AE UserDefine(XEventArgs cMethod, UID02204AE _Entity)
+        public UID02204AE UserDefine(XEventArgs objEventArgs, UID02204AE _Entity)
         {
             //+++ ASSFUNC
             return _Entity;

@@ -263,7 +263,6 @@ namespace Ixlelin.UserPanel
 		public override void OnInit(HttpContext objHttpContext)
 		{
 			_UID02204AV.OnInit(objHttpContext);
-			base.DbName = _UID02204AV.DbName;
 			DbName = _UID02204AV.DbName;
 			ZZEventArgs = _UID02204AV.ZZEventArgs;
 			ZZVIEW_STATUS_CODE = _UID02204AV.ZZVIEW_STATUS_CODE;

@@ -499,11 +499,11 @@ namespace Ixlelin.UserPanel
 				if (_WebOption.Text != "" &&
 				_WebLookup.Text != "")
 				{
-					string XNone = "";
-					XNone += ";VORHDTM.VO_NO";
-					XNone += ";VORHDTM.ODTP_STATUS";
-					XNone += ";VORHDTM.COMP_CODE";
-					XNone += ";VORHDTM.ODTP_CODE";
+					string XColumns = "";
+					XColumns += ";VORHDTM.VO_NO";
+					XColumns += ";VORHDTM.ODTP_STATUS";
+					XColumns += ";VORHDTM.COMP_CODE";
+					XColumns += ";VORHDTM.ODTP_CODE";
 					
 
 					ZZTrace.Error( ZFILE_NAME, "lookup_xxxxxx" + _WebOption.Text);
@@ -515,7 +515,7 @@ namespace Ixlelin.UserPanel
 					{
 						if (_WebOption.Text == "ZZLOOKUP_ANY_COLUMN")
 						{
-							_WebCellsPanel.AddXWhereClause(_WebOption.Text, XNone, _WebLookup.Text);
+							_WebCellsPanel.AddXWhereClause(_WebOption.Text, XColumns, _WebLookup.Text);
 						}
 						else
 						{
