@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Ixlelin.Tests
 {
-	// The rules the jobs rest on.
+	// The rules the actions rest on.
 	public class RuleTests : Screen
 	{
 		[Fact]

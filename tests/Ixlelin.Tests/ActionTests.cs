@@ -6,8 +6,8 @@ using Xunit;
 
 namespace Ixlelin.Tests
 {
-	// One test a job of the screen, driven through UID02204AUI as the start page drives it.
-	public class JobTests : Screen
+	// One test for each action of the screen, driven through UID02204AUI as the start page drives it.
+	public class ActionTests : Screen
 	{
 		[Fact]
 		public void OpenShowsTheFormLookupToolbarGridAndTheFirstOrLinkedVoucher()
