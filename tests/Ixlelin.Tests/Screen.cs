@@ -79,11 +79,17 @@ namespace Ixlelin.Tests
 			return Page(liveBlock, request);
 		}
 
+		// The value written for a field, found by its id or name attribute.
+		static string Value(string html, string field)
+		{
+			string marker = field + " value=\"";
+			int at = html.IndexOf(marker) + marker.Length;
+			return html.Substring(at, html.IndexOf('"', at) - at);
+		}
+
 		protected static string Shown(string html)
 		{
-			const string FIELD = "id=\"Txt_VORHDTM_VO_NO\" value=\"";
-			int at = html.IndexOf(FIELD) + FIELD.Length;
-			return html.Substring(at, html.IndexOf('"', at) - at);
+			return Value(html, "id=\"Txt_VORHDTM_VO_NO\"");
 		}
 
 		protected static string Grid(string html)
@@ -93,7 +99,7 @@ namespace Ixlelin.Tests
 
 		protected static string Panels(string html)
 		{
-			return HttpUtility.HtmlDecode(html.Substring(html.IndexOf("name=\"ZZPanels\" value=\"") + 23).Split('"')[0]);
+			return HttpUtility.HtmlDecode(Value(html, "name=\"ZZPanels\""));
 		}
 
 		protected static string Key(string voucher)
